@@ -437,7 +437,7 @@ namespace amaster
 
                 await CrossInAppBilling.Current.DisconnectAsync();
 
-                return true;
+                return purchases != null && purchases.Any(p => p.State == PurchaseState.Purchased);
             }
             finally
             {

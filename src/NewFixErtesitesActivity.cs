@@ -146,9 +146,7 @@ namespace amaster
                         System.IO.File.Delete(recPath);
                     }
 
-                    // The entry is marked as having a recording even when no temp file existed and
-                    // nothing was copied.
-                    globalVars.fixErtesitesek.Where(x => x.id_filenev == id).FirstOrDefault().vanfelvetel = true;
+                    globalVars.fixErtesitesek.Where(x => x.id_filenev == id).FirstOrDefault().vanfelvetel = File.Exists(recPathVegleges);
                     globalVars.ertValt = true;
 
                     Finish();
