@@ -54,7 +54,7 @@ public class JobTests
 
         Sql("INSERT INTO sensorAdatok (datum) VALUES (?), (?)", DateTime.Now.AddDays(-31), DateTime.Now.AddDays(-29));
         Phone.Boot(data);
-        Assert.Equal(1L, Sql("SELECT COUNT(*) FROM sensorAdatok WHERE datum > ?", DateTime.Now.AddDays(-30)) );
+        Assert.Equal(1L, Sql("SELECT COUNT(*) FROM sensorAdatok WHERE datum > ?", DateTime.Now.AddDays(-30)));
         Assert.Equal(1L, Sql("SELECT COUNT(*) FROM sensorAdatok"));
 
         Run("tap newsBtn");
@@ -116,18 +116,17 @@ public class JobTests
     {
         foreach (var (button, tipus) in new[] { ("btnujEmlek", 2), ("btnujIsmetles", 3), ("btnujHeti", 4) })
         {
-            Run("tap memoBtn", "tap " + button, "type etMegnevezes Dal", "type etUrl /zene.mp3", "tap btnIdo", "time 18:00", "tap vasarnap", "tap btnMentes");
-            Assert.Equal(tipus, new dataconn().fillErtesitesekFromDB().Single().tipus);
-            Run("tap btnujEmlek");
+            Run("tap memoBtn");
+            if (View<ListView>("list").Count > 0) Run("row list 0", "tap btnTorles");
+            Run("tap " + button, "type etMegnevezes Dal", "type etUrl /zene.mp3", "tap btnIdo", "time 18:00", "tap vasarnap", "tap btnMentes", "tap " + button);
             Assert.IsType<AlertDialog>(Dialog.Open);
-            Run("ok", "row list 0", "tap btnTorles", "back");
+            Run("ok", "row list 0");
+            Assert.Equal("/zene.mp3", View<EditText>("etUrl").Text);
+            Run("type etMegnevezes Nóta", "tap btnMentes", "back");
+            var ert = new dataconn().fillErtesitesekFromDB().Single();
+            Assert.Equal((tipus, "Nóta", "/zene.mp3"), (ert.tipus, ert.megnevezes, ert.url));
         }
-
-        Run("tap memoBtn", "tap btnujEmlek", "type etMegnevezes Dal", "type etUrl /zene.mp3", "tap btnMentes", "row list 0");
-        Assert.Equal("/zene.mp3", View<EditText>("etUrl").Text);
-        Run("type etMegnevezes Nóta", "tap btnMentes");
-        Assert.StartsWith("Nóta", Row(0).Substring(6));
-        Run("back", "tap alertsBtn");
+        Run("tap alertsBtn");
         Assert.Equal(0, View<ListView>("list").Count);
     }
 

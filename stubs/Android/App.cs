@@ -53,7 +53,6 @@ namespace Android.App
                 var view = (View)Activator.CreateInstance(typeof(View).Assembly.GetType("Android.Widget." + e.Name.LocalName) ?? typeof(View));
                 view.Name = ResourceFiles.Attr(e, "id").Substring(5);
                 view.Id = ResourceFiles.Id(view.Name);
-                view.Context = this;
                 if (ResourceFiles.Attr(e, "visibility") == "gone") view.Visibility = ViewStates.Gone;
                 if (view is TextView text) text.Text = ResourceFiles.Text(ResourceFiles.Attr(e, "text"));
                 if (view is EditText edit) edit.Number = ResourceFiles.Attr(e, "inputType")?.StartsWith("number") == true;
@@ -109,7 +108,7 @@ namespace Android.App
     }
 
     public enum StartCommandFlags { }
-    public enum StartCommandResult { NotSticky = 2, Sticky = 1 }
+    public enum StartCommandResult { Sticky = 1 }
 
     public abstract class Service : Context
     {

@@ -41,7 +41,7 @@ namespace Android.Content
     }
 
     [Flags]
-    public enum ActivityFlags { SingleTop = 0x20000000, NewTask = 0x10000000 }
+    public enum ActivityFlags { SingleTop = 0x20000000 }
 
     public class Intent
     {

@@ -21,7 +21,6 @@ namespace Android.Views
     {
         public int Id;
         public string Name;
-        public Context Context;
         public ViewStates Visibility { get; set; }
         public bool Enabled { get; set; } = true;
         public event EventHandler Click;
