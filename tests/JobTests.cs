@@ -109,6 +109,7 @@ public class JobTests
         Run("ok", "row list 0", "tap btnTorles");
         Assert.Equal(0, View<ListView>("list").Count);
         Assert.Empty(new dataconn().fillErtesitesekFromDB());
+        Assert.Empty(AlarmManager.Alarms);
     }
 
     [Fact]
@@ -230,9 +231,8 @@ public class JobTests
     [Fact]
     public void WakeUp()
     {
-        Run("tap configBtn", "tap cbEbredes", "type etReakcioHossz 1", "tap btnMentes", "start WakeUpActivity");
         globalVars.wearStatus = 2;
-        Run("start WakeUpActivity");
+        Run("tap configBtn", "tap cbEbredes", "type etReakcioHossz 1", "tap btnMentes", "start WakeUpActivity");
         Assert.Equal(WindowManagerFlags.KeepScreenOn | WindowManagerFlags.ShowWhenLocked | WindowManagerFlags.TurnScreenOn | WindowManagerFlags.DismissKeyguard, Top.Window.Flags);
         Assert.Equal("N", Config("EBREDESFIGYELES"));
 

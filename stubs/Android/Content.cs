@@ -70,15 +70,13 @@ namespace Android.Content
         static readonly XNamespace android = "http://schemas.android.com/apk/res/android";
 
         public static XDocument Load(string file) =>
-            XDocument.Load(App().GetManifestResourceStream(App().GetManifestResourceNames().Single(n => n.EndsWith("." + file))));
-
-        static Assembly App() => Context.App;
+            XDocument.Load(Context.App.GetManifestResourceStream(Context.App.GetManifestResourceNames().Single(n => n.EndsWith("." + file))));
 
         public static string Name(string kind, int id) =>
-            App().GetTypes().Single(t => t.FullName.EndsWith("Resource+" + kind)).GetFields().Single(f => (int)f.GetValue(null) == id).Name;
+            Context.App.GetTypes().Single(t => t.FullName.EndsWith("Resource+" + kind)).GetFields().Single(f => (int)f.GetValue(null) == id).Name;
 
         public static int Id(string name) =>
-            (int)App().GetTypes().Single(t => t.FullName.EndsWith("Resource+Id")).GetField(name).GetValue(null);
+            (int)Context.App.GetTypes().Single(t => t.FullName.EndsWith("Resource+Id")).GetField(name).GetValue(null);
 
         public static string Text(string text) =>
             text != null && text.StartsWith("@string/")
