@@ -13,7 +13,7 @@ namespace amaster.Dataconnection
     /// </summary>
     public class dataconn
     {
-        public static string dbPath => Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "amaster.db3");
+        static string dbPath => Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "amaster.db3");
 
         public void createDb()
         {
