@@ -73,7 +73,9 @@ namespace amaster
             }
             else
             {
-                // With nothing saved there is nothing to replay until a recording is stopped.
+                // With nothing saved there is nothing to replay until a recording is stopped, and a
+                // temp file left from an earlier visit (a deleted or unsaved take) is not kept.
+                File.Delete(recPath);
                 _play.Enabled = false;
             }
 
@@ -123,8 +125,8 @@ namespace amaster
                 int am_max_level = am.GetStreamMaxVolume(Android.Media.Stream.Music);
                 am.SetStreamVolume(Android.Media.Stream.Music, am_max_level, VolumeNotificationFlags.ShowUi);
 
-                // Record and play stay disabled until the Completion handler from OnResume
-                // re-enables them.
+                // Record and play stay disabled until the Completion handler from OnResume, or a
+                // pause, re-enables them.
                 _start.Enabled = false;
                 _play.Enabled = false;
                 _player.SetDataSource(recPath);
@@ -197,6 +199,11 @@ namespace amaster
         protected override void OnPause()
         {
             base.OnPause();
+            // A take or a replay still running ends here; the screen goes back to idle, the take kept.
+            if (_stop.Enabled) _recorder.Stop();
+            if (!_start.Enabled) _play.Enabled = true;
+            _start.Enabled = true;
+            _stop.Enabled = false;
             _player.Release();
             _recorder.Release();
             _player.Dispose();

@@ -66,5 +66,11 @@ namespace amaster
             _timerAlert.Dispose();
             Finish();
         }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            _timerAlert.Dispose();
+        }
     }
 }

@@ -140,8 +140,11 @@ public class JobTests
 
         Run("row list 0");
         Assert.False(View<Button>("btn_ers").Enabled);
-        Run("tap btn_rec", "tap btn_stop", "tap btn_ers");
+        // Leaving mid-take or mid-replay brings the screen back idle, the take kept.
+        Run("tap btn_rec", "start LogsActivity", "back", "tap btn_ers", "start LogsActivity", "back");
         Assert.Contains("playing", Phone.Screen());
+        Assert.True(View<Button>("btn_rec").Enabled && View<Button>("btn_ers").Enabled && !View<Button>("btn_stop").Enabled);
+        Run("tap btn_rec", "tap btn_stop", "tap btn_ers", "wait 2");
         Assert.True(View<Button>("btn_rec").Enabled && View<Button>("btn_ers").Enabled);
         Run("tap btn_ren");
         Assert.Equal("Ebéd (van felvétel)", Row(0));
@@ -149,10 +152,10 @@ public class JobTests
 
         Run("row list 0", "tap btn_ers", "tap btn_tor");
         Assert.Contains("toast: A felvétel törölve", Phone.Screen());
+        // Saving after the delete, or with nothing recorded, keeps none.
+        Run("row list 0", "tap btn_ren", "row list 1", "tap btn_ren");
         Assert.False(File.Exists(fix2));
         Assert.Equal("Ebéd (nincs felvétel)", Row(0));
-
-        Run("row list 1", "tap btn_ren");
         Assert.Equal("Ma nem jönnek (nincs felvétel)", Row(1));
     }
 

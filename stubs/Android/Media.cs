@@ -1,7 +1,8 @@
 // Stand-in for Mono.Android's Android.Media: the recorder writes its file when stopped, the player
-// needs an existing file and reports completion after it starts.
+// needs an existing file and reports completion a second after it starts, unless released.
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using Android.Content;
 using Android.OS;
 
@@ -16,6 +17,7 @@ namespace Android.Media
     public class MediaRecorder : IDisposable
     {
         string file;
+        bool started;
 
         public void SetAudioSource(AudioSource audioSource) { }
         public void SetOutputFormat(OutputFormat outputFormat) { }
@@ -24,8 +26,15 @@ namespace Android.Media
         public void SetAudioSamplingRate(int samplingRate) { }
         public void SetOutputFile(string path) => file = path;
         public void Prepare() { }
-        public void Start() => Context.Shown.Add("recording " + file);
-        public void Stop() => File.WriteAllText(file, "recorded " + DateTime.Now);
+        public void Start() { started = true; Context.Shown.Add("recording " + file); }
+
+        public void Stop()
+        {
+            if (!started) throw new InvalidOperationException("not recording");
+            started = false;
+            File.WriteAllText(file, "recorded " + DateTime.Now);
+        }
+
         public void Reset() { }
         public void Release() { }
         public void Dispose() { }
@@ -48,12 +57,12 @@ namespace Android.Media
         public void Start()
         {
             Context.Shown.Add("playing " + source);
-            Looper.Main.Post(() => Completion?.Invoke(this, EventArgs.Empty));
+            Task.Delay(1000).ContinueWith(t => Looper.Main.Post(() => { if (source != null) Completion?.Invoke(this, EventArgs.Empty); }));
         }
 
         public void Stop() { }
         public void Reset() { }
-        public void Release() { }
+        public void Release() => source = null;
         public void Dispose() { }
     }
 
