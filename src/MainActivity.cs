@@ -34,7 +34,7 @@ namespace amaster
     [Activity(Label = "@string/ApplicationName", MainLauncher = true, Icon = "@drawable/icon", ScreenOrientation =ScreenOrientation.Portrait)]
     public class MainActivity : Activity,ActivityCompat.IOnRequestPermissionsResultCallback
     {
-        int RISZATAS_TIPUS_ID;
+        int RIASZTAS_TIPUS_ID;
 
         Button buyButton;
         protected override void OnCreate(Android.OS.Bundle bundle)
@@ -48,11 +48,11 @@ namespace amaster
             // Set our view from the "main" layout resource
             SetContentView(Resource.Layout.Main);
 
-            RISZATAS_TIPUS_ID = Intent.GetIntExtra("tipus",0);
+            RIASZTAS_TIPUS_ID = Intent.GetIntExtra("tipus",0);
 
-            if (RISZATAS_TIPUS_ID > 0)
+            if (RIASZTAS_TIPUS_ID > 0)
             {
-                riasztasActivityInditas(Intent, RISZATAS_TIPUS_ID);
+                riasztasActivityInditas(Intent, RIASZTAS_TIPUS_ID);
             }
 
             var conn = new dataconn();
@@ -217,10 +217,10 @@ namespace amaster
 
             this.Intent = intent;
 
-            RISZATAS_TIPUS_ID = Intent.GetIntExtra("tipus", 0);
-            if (RISZATAS_TIPUS_ID > 0)
+            RIASZTAS_TIPUS_ID = Intent.GetIntExtra("tipus", 0);
+            if (RIASZTAS_TIPUS_ID > 0)
             {
-                riasztasActivityInditas(Intent, RISZATAS_TIPUS_ID);
+                riasztasActivityInditas(Intent, RIASZTAS_TIPUS_ID);
             }
 
         }
