@@ -67,7 +67,6 @@ namespace amaster
             // later save without recording keeps the same audio.
             if (File.Exists(recPathVegleges))
             {
-                recPathVegleges = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), string.Format("{0}{1}{2}", "fix", id.ToString(), ".3gpp"));
                 File.Delete(recPath);
                 File.Copy(recPathVegleges, recPath);
             }
@@ -137,7 +136,6 @@ namespace amaster
 
             _save.Click += delegate (object e, EventArgs i)
                 {
-                    recPathVegleges = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), string.Format("{0}{1}{2}", "fix", id.ToString(), ".3gpp"));
                     // The old final file is removed first because File.Copy does not overwrite an
                     // existing target.
                     System.IO.File.Delete(recPathVegleges);
@@ -156,8 +154,6 @@ namespace amaster
 
             _del.Click += delegate (object e, EventArgs i)
             {
-                recPathVegleges = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), string.Format("{0}{1}{2}", "fix", id.ToString(), ".3gpp"));
-
                 if (File.Exists(recPathVegleges))
                 {
                     System.IO.File.Delete(recPathVegleges);
