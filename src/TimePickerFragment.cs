@@ -39,8 +39,8 @@ namespace amaster
         {
             // The picked time is placed on today's date, so 23:30 chosen just after midnight still
             // falls on the new day.
-            DateTime currentTime = DateTime.Now;
-            DateTime selectedTime = new DateTime(currentTime.Year, currentTime.Month, currentTime.Day, hourOfDay, minute, 0);
+            DateTime now = DateTime.Now;
+            DateTime selectedTime = new DateTime(now.Year, now.Month, now.Day, hourOfDay, minute, 0);
             Log.Debug(TAG, selectedTime.ToLongTimeString());
             timeSelectedHandler(selectedTime);
         }
